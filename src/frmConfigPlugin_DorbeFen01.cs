@@ -208,9 +208,10 @@ namespace Plugin_DP_DorbeFen_01
             _oXML_Modifie.Journalisation    = chk_Journal.Checked;
             _oXML_Modifie.Developpement     = chk_Developpement.Checked;
             _oXML_Modifie.numPlanning       = (int)txt_numPlanning.Value;
+            _oXML_Modifie.DernierTraitement = _oXML_Origine.DernierTraitement;
 
-            // The check runs on a new object built only from the controls. DernierTraitement is
-            // not copied from the loaded settings, so it carries the constructor default.
+            // The check runs on a new object built from the controls. DernierTraitement is not
+            // edited here, so it is carried over from the loaded settings.
             if (!_oPlugin.Controler_Configuration(_oXML_Modifie))
             {
                 // Message d'alerte.

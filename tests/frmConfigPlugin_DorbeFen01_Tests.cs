@@ -20,6 +20,7 @@ namespace Plugin_DP_DorbeFen_01.Tests
         private const string XML_CONFIGURATION =
             "<claXMLConfigPlugin_DorbeFen01><Serveur_Instance>SRV\\INST</Serveur_Instance><Base>Planning</Base>"
             + "<User>jean</User><Password>mdp</Password><nbSemaine>4</nbSemaine><numPlanning>2</numPlanning>"
+            + "<DernierTraitement>2026-12-01T06:00:00</DernierTraitement>"
             + "<Journalisation>false</Journalisation><Developpement>true</Developpement></claXMLConfigPlugin_DorbeFen01>";
 
         private readonly frmConfigPlugin_DorbeFen01 _frmDialogue = new frmConfigPlugin_DorbeFen01();
@@ -106,6 +107,7 @@ namespace Plugin_DP_DorbeFen_01.Tests
             Assert.Equal("mdp", oResultat.Password);
             Assert.Equal(4, oResultat.nbSemaine);
             Assert.Equal(2, oResultat.numPlanning);
+            Assert.Equal(new DateTime(2026, 12, 1, 6, 0, 0), oResultat.DernierTraitement);
             Assert.False(oResultat.Journalisation);
             Assert.True(oResultat.Developpement);
         }
