@@ -144,9 +144,9 @@ namespace Plugin_DP_DorbeFen_01
             {
                 // The ref parameter is typed object, so a typed variable cannot be passed
                 // directly; the result is cast back afterwards.
-                object temp = _oXML_Origine;
-                oXml.Deserialiser(Configuration, ref temp);
-                _oXML_Origine = (claXMLConfigPlugin_DorbeFen01)temp;
+                object oConfiguration = _oXML_Origine;
+                oXml.Deserialiser(Configuration, ref oConfiguration);
+                _oXML_Origine = (claXMLConfigPlugin_DorbeFen01)oConfiguration;
             }
             catch
             {
